@@ -2,6 +2,8 @@ using UnityEngine.Advertisements;
 using System.Collections;
 using UnityEngine;
 
+public delegate void AdReturnCallback(ShowResult result);
+
 public class AdManager : MonoBehaviour {
 	public static AdManager instance = null;
 	public bool testVersion;
