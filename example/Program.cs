@@ -27,8 +27,9 @@ public static class Scene
         var roots = new List<GameObject>();
         GameObject Root(string name, float x = 0, float y = 0)
         {
-            roots.Add(Make(name, null, x, y));
-            return roots[roots.Count - 1];
+            var root = Make(name, null, x, y);
+            roots.Add(root);
+            return root;
         }
 
         var camera = Root("Main Camera");
