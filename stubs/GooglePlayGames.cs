@@ -12,7 +12,6 @@ namespace GooglePlayGames
     public class PlayGamesPlatform : ISocialPlatform, ILocalUser
     {
         static PlayGamesPlatform instance;
-        internal PlayGamesClientConfiguration configuration;
         internal bool authenticated;
         internal readonly Dictionary<string, double> progress = new Dictionary<string, double>();
         internal readonly Dictionary<string, int> steps = new Dictionary<string, int>();
@@ -20,8 +19,7 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Instance => instance ??= new PlayGamesPlatform();
 
-        public static void InitializeInstance(PlayGamesClientConfiguration configuration) =>
-            instance = new PlayGamesPlatform { configuration = configuration };
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration) => instance = new PlayGamesPlatform();
 
         public static PlayGamesPlatform Activate()
         {
@@ -70,21 +68,13 @@ namespace GooglePlayGames
         }
     }
 
+    /// <summary>Saved games are not kept by this stand-in, so the configuration holds nothing.</summary>
     public class PlayGamesClientConfiguration
     {
-        internal bool savedGames;
-
         public class Builder
         {
-            readonly PlayGamesClientConfiguration configuration = new PlayGamesClientConfiguration();
-
-            public Builder EnableSavedGames()
-            {
-                configuration.savedGames = true;
-                return this;
-            }
-
-            public PlayGamesClientConfiguration Build() => configuration;
+            public Builder EnableSavedGames() => this;
+            public PlayGamesClientConfiguration Build() => new PlayGamesClientConfiguration();
         }
     }
 }
