@@ -76,9 +76,11 @@ public class AudioManager : MonoBehaviour {
 	}
 	public void StartMusic() {
 		if (musicIsActive) musicSource.enabled = true;
+		StopCoroutine("ChangeMusicVolume");
 		StartCoroutine("ChangeMusicVolume",1);
 	}
 	public void StopMusic() {
+		StopCoroutine("ChangeMusicVolume");
 		StartCoroutine("ChangeMusicVolume",-1);
 	}
 	IEnumerator ChangeMusicVolume(int upOrDown) {

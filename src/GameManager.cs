@@ -54,7 +54,7 @@ public class GameManager : MonoBehaviour {
   public const int minZombieLayer = 10;
   public const int maxZombieLayer = 49;
   public const int qtyObjectsInZombie = 4;
-  private int _nextZombieLayer;
+  private int _nextZombieLayer = minZombieLayer - qtyObjectsInZombie;
 
 
   private int _killingSpree;
@@ -175,8 +175,10 @@ public class GameManager : MonoBehaviour {
       {
         case GameState.Authentication:
           loading.SetActive(true);
+          // the answer may come within SignIn and change the state, so it is set first
+          _state = value;
           SignIn();
-          break;
+          return;
         case GameState.Menu:
           background.SetActive(true);
           AudioManager.instance.StartMusic();

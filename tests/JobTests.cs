@@ -3,6 +3,7 @@ using System.Linq;
 using GooglePlayGames;
 using GooglePlayGames.Native;
 using UnityEngine;
+using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -38,6 +39,25 @@ public class JobTests : Play
         Assert.True(Game.background.activeSelf && AudioManager.instance.musicSource.enabled);
         Assert.All(Game.gameElements, e => Assert.False(e.activeSelf));
         Assert.True(AtPlace(Game.uiElements[Game.menuPos]));
+
+        // A sign-in that fails in the same call still opens the menu, with the sign-in button.
+        Scene.Build();
+        Wait(0.1f);
+        Social.Active = new UnavailablePlatform();
+        Wait(0.2f);
+        Assert.Equal(GameManager.GameState.Menu, Game.state);
+        Assert.False(Game.loading.activeSelf);
+        Assert.True(Game.signInButton.activeSelf);
+    }
+
+    /// <summary>Services that cannot be reached: sign-in fails at once.</summary>
+    class UnavailablePlatform : ISocialPlatform, ILocalUser
+    {
+        public ILocalUser localUser => this;
+        public void Authenticate(Action<bool> callback) => callback(false);
+        public void ReportScore(long score, string board, Action<bool> callback) { }
+        public void ReportProgress(string id, double progress, Action<bool> callback) { }
+        public void ShowLeaderboardUI() { }
     }
 
     [Fact]
@@ -304,6 +324,9 @@ public class JobTests : Play
         Wait(0.1f);
         Assert.Equal(GameManager.GameState.Menu, Game.state);
         Assert.All(Game.gameElements, e => Assert.False(e.activeSelf));
+        // The music, cut short while fading out, fades in again.
+        Wait(2.5f);
+        Assert.True(AudioManager.instance.musicSource.enabled && AudioManager.instance.musicSource.volume >= 1);
     }
 
     [Fact]

@@ -175,8 +175,15 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName, object value) =>
-            StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, new[] { value }));
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var c = StartCoroutine((IEnumerator)GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(this, new[] { value }));
+            c.method = methodName;
+            return c;
+        }
+
+        public void StopCoroutine(string methodName) =>
+            Engine.coroutines.RemoveAll(c => ReferenceEquals(c.owner, this) && c.method == methodName);
 
         public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => ReferenceEquals(c.owner, this));
     }
@@ -185,6 +192,7 @@ namespace UnityEngine
     {
         internal IEnumerator routine;
         internal MonoBehaviour owner;
+        internal string method;
         internal int frame;
         internal bool atEndOfFrame;
         internal float until;
