@@ -42,9 +42,8 @@ public static class Scene
         game.loading = Make("Loading", canvas);
         game.loading.AddComponent<Text>();
         game.loading.AddComponent<LoadingAnimation>();
-        game.background = Make("Background", canvas);
+        game.background = Hidden("Background", canvas);
         game.background.AddComponent<Image>().sprite = Art("background");
-        game.background.SetActive(false);
         string[] panels = { "Controls", "Menu", "Info", "Game over", "Pause", "Credits", "Ranking", "Ad offer" };
         game.uiElements = new GameObject[panels.Length];
         game.uiStartPos = new GameObject[panels.Length];
@@ -70,10 +69,8 @@ public static class Scene
         game.watchingAdsInscriptions = Make("Ad offer text", Panel(game.showAdsPos));
         game.watchingAdsButton1 = Make("Watch ad button", Panel(game.showAdsPos));
         game.watchingAdsButton2 = Make("No thanks button", Panel(game.showAdsPos));
-        game.positiveFeedbackOnAds = Add<Image>("Bonus arrows feedback", Panel(game.showAdsPos));
-        game.positiveFeedbackOnAds.gameObject.SetActive(false);
-        game.negativeFeedbackOnAds = Add<Image>("No bonus feedback", Panel(game.showAdsPos));
-        game.negativeFeedbackOnAds.gameObject.SetActive(false);
+        game.positiveFeedbackOnAds = Hidden("Bonus arrows feedback", Panel(game.showAdsPos)).AddComponent<Image>();
+        game.negativeFeedbackOnAds = Hidden("No bonus feedback", Panel(game.showAdsPos)).AddComponent<Image>();
         Add<AccelerometerHead>("Menu head", Panel(game.menuPos));
 
         var audio = Root("AudioManager").AddComponent<AudioManager>();
