@@ -15,7 +15,7 @@ public class AchievementManager : MonoBehaviour
 	}
 
 	private Hashtable achievs = new Hashtable();
-	public AchievementManager.AchievementInfo[] achievementList;
+	public AchievementInfo[] achievementList;
 
 	//make a singlenton of myself
 	public static AchievementManager instance = null ;
@@ -62,7 +62,7 @@ public class AchievementManager : MonoBehaviour
 				if(value <= 0)
 					return;
 				
-				((GooglePlayGames.PlayGamesPlatform) GooglePlayGames.PlayGamesPlatform.Instance).IncrementAchievement(info.code, value, (bool success) => {
+				GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(info.code, value, (bool success) => {
 				});
 			} else {
 				Social.ReportProgress(info.code, 100.0f, (bool success) => {
@@ -73,7 +73,7 @@ public class AchievementManager : MonoBehaviour
 
 	public void IncrementAchievement(string alias) {
 				//Incementally unlock achievements
-		((GooglePlayGames.PlayGamesPlatform) GooglePlayGames.PlayGamesPlatform.Instance).IncrementAchievement(((AchievementInfo) achievs[alias]).code, 1, (bool success) => {
+		GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(((AchievementInfo) achievs[alias]).code, 1, (bool success) => {
 		});
 	}
 }

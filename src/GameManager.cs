@@ -187,7 +187,7 @@ public class GameManager : MonoBehaviour {
             gameElements[i].SetActive(false);
           break;
         case GameState.Credits:
-          bundleVersionTxt.text = ("v." + bundleVersion);
+          bundleVersionTxt.text = "v." + bundleVersion;
           iTween.MoveTo(uiElements[creditsPos], uiElements[creditsPos].transform.parent.position, 0.5f);
           break;
         case GameState.Play:

@@ -70,7 +70,7 @@ public class ZombieBehaviour : MonoBehaviour {
           Die();
           break;
         case ZombieState.DyingFromGround:
-          Die(_state == ZombieState.DownFast ? false : true);
+          Die(_state != ZombieState.DownFast);
           break;
       }
 
