@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>One test for each job of shared/JOBS.md, in its order.</summary>
-public class JobTests : Play
+/// <summary>One test for each thing the game does.</summary>
+public class GameTests : Play
 {
     const string Board = "LEADERBOARD_ID_PLACEHOLDER";
 
